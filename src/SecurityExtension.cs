@@ -1,0 +1,96 @@
+using System.IO;
+using System.Security.Cryptography;
+
+namespace Galvaza.Shared.Security;
+
+/// <summary>
+/// Chaining shortcuts over ISecurityPublic and ISecurityPrivate; each Save method overwrites the
+/// target file and returns the same key so calls can chain.
+/// </summary>
+public static class SecurityExtension
+{
+    public static ISecurityPrivate SavePrivate(this ISecurityPrivate key, string filename)
+    {
+        // The private key is written to disk as plain text, so the file holds usable secret
+        // material.
+        File.WriteAllText(filename, key.PrivatePkcs());
+        return key;
+    }
+    public static ISecurityPrivate SavePrivateXml(this ISecurityPrivate key, string filename)
+    {
+        File.WriteAllText(filename, key.PrivateXml());
+        return key;
+    }
+
+    public static ISecurityPublic SavePublic(this ISecurityPublic key, string filename)
+    {
+        File.WriteAllText(filename, key.PublicPkcs());
+        return key;
+    }
+    public static ISecurityPublic SavePublicXml(this ISecurityPublic key, string filename)
+    {
+        File.WriteAllText(filename, key.PublicXml());
+        return key;
+    }
+    /// <summary>
+    /// The text may be PEM or XML; which form applies is left to ISecurityPublic.Create.
+    /// </summary>
+    public static ISecurityPublic ReadPublicKey(this string pemOrXml)
+    {
+        return ISecurityPublic.Create(pemOrXml);
+    }
+
+    public static ISecurityPrivate ReadPrivateKey(this string pemOrXml)
+    {
+        return ISecurityPrivate.Create(pemOrXml);
+    }
+    /// <summary>
+    /// Despite the parameter name, this is the plaintext, not a key.
+    /// </summary>
+    public static string EncryptWith(this string pemOrXml, ISecurityPublic key)
+    {
+        return key.Encrypt(pemOrXml);
+    }
+    public static string DecryptWith(this string pemOrXml, ISecurityPrivate key)
+    {
+        return key.Decrypt(pemOrXml);
+    }
+
+    /// <summary>
+    /// Despite the parameter name, this is the text to sign.
+    /// </summary>
+    public static string SignWith(this string pemOrXml, ISecurityPrivate key)
+    { 
+        return key.Sign(pemOrXml);
+    }
+    public static bool ValidateWith(this string pemOrXml, ISecurityPublic key, string signature)
+    {
+        return key.Validate(pemOrXml, signature);
+    }
+
+    public static byte[] EncryptDataWith(this byte[] data, ISecurityPublic key)
+    {
+        return key.EncryptData(data);
+    }
+
+    public static byte[] DecryptDataWith(this byte[] data, ISecurityPrivate key)
+    {
+        return key.DecryptData(data);
+    }
+
+    public static byte[] SignDataWith(this byte[] data, ISecurityPrivate key)
+    { 
+        return key.SignData(data);
+    }
+    public static bool ValidateDataWith(this byte[] data, ISecurityPublic key, byte[] signature)
+    {
+        return key.ValidateData(data, signature);
+    }
+
+    /// <summary>
+    /// Wraps a live RSA object rather than parsing text, so no PEM or XML round trip occurs.
+    /// </summary>
+    public static ISecurityPublic ReadPublicKey(this RSA rsa) => ISecurityPublic.Create(rsa);
+    public static ISecurityPrivate ReadPrivateKey(this RSA rsa) => ISecurityPrivate.Create(rsa);
+
+}
