@@ -58,8 +58,8 @@ public interface ISecurityPrivate : ISecurityPublic
     static new ISecurityPrivate Create( int size = 4096 )
     {
         // The size is in bits and must be one the platform accepts, or RSA.Create throws. Each
-        // call generates a new key pair.
-        return new RsaPrivateProvider( RSA.Create( size ) );
+        // call generates a new key pair, which the provider owns and disposes.
+        return new RsaPrivateProvider( RSA.Create( size ), true );
     }
 
     static new ISecurityPrivate Create( RSA key )
@@ -77,7 +77,7 @@ public interface ISecurityPrivate : ISecurityPublic
         // GetRSAPrivateKey yields null when the certificate has no private key or its key is not
         // RSA. That case becomes an InvalidOperationException.
         return new RsaPrivateProvider( certificate.GetRSAPrivateKey()
-            ?? throw new InvalidOperationException( "Certificate does not contain an RSA private key." ) );
+            ?? throw new InvalidOperationException( "Certificate does not contain an RSA private key." ), true );
     }
 
     /// <summary>

@@ -67,7 +67,7 @@ public interface ISecurityPublic : IDisposable
     {
         // Yields null when the certificate's key is not RSA.
         return new RsaPublicProvider( certificate.GetRSAPublicKey()
-            ?? throw new InvalidOperationException( "Certificate does not contain an RSA public key." ) );
+            ?? throw new InvalidOperationException( "Certificate does not contain an RSA public key." ), true );
     }
 
     /// <summary>

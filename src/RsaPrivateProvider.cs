@@ -12,10 +12,11 @@ namespace Galvaza.Shared.Security;
 internal class RsaPrivateProvider : RsaPublicProvider, ISecurityPrivate
 {
     /// <summary>
-    /// Ownership stays with the caller, so Dispose leaves this key alone. A key without private
-    /// parameters is accepted here, and private operations then throw when called.
+    /// Unless ownsKey is true, ownership stays with the caller, so Dispose leaves this key alone. A
+    /// key without private parameters is accepted here, and private operations then throw when
+    /// called.
     /// </summary>
-    public RsaPrivateProvider( RSA rsa ) : base( rsa )
+    public RsaPrivateProvider( RSA rsa, bool ownsKey = false ) : base( rsa, ownsKey )
     {
     }
 

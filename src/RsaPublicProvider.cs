@@ -13,7 +13,8 @@ internal class RsaPublicProvider : ISecurityPublic
 {
     protected readonly RSA RSAKey;
     /// <summary>
-    /// This is true only when this instance created RSAKey, and only then does Dispose release it.
+    /// This is true only when this instance created RSAKey or was handed ownership of it, and only
+    /// then does Dispose release it.
     /// </summary>
     private readonly bool _ownsKey;
 
@@ -21,10 +22,11 @@ internal class RsaPublicProvider : ISecurityPublic
     /// Inisialisasi provider RSA publik dari objek RSA yang sudah ada.
     /// </summary>
     /// <param name="rsa">Instance RSA yang berisi key publik</param>
-    public RsaPublicProvider( RSA rsa )
+    /// <param name="ownsKey">True when the provider takes ownership and Dispose releases the key</param>
+    public RsaPublicProvider( RSA rsa, bool ownsKey = false )
     {
         RSAKey = rsa;
-        _ownsKey = false;
+        _ownsKey = ownsKey;
     }
 
     /// <summary>
@@ -43,7 +45,15 @@ internal class RsaPublicProvider : ISecurityPublic
         }
         catch
         {
-            RSAKey.FromXmlString( pemOrXml );
+            try
+            {
+                RSAKey.FromXmlString( pemOrXml );
+            }
+            catch
+            {
+                RSAKey.Dispose();
+                throw;
+            }
         }
     }
 
