@@ -44,28 +44,22 @@ public static class SecurityExtension
     {
         return ISecurityPrivate.Create(pemOrXml);
     }
-    /// <summary>
-    /// Despite the parameter name, this is the plaintext, not a key.
-    /// </summary>
-    public static string EncryptWith(this string pemOrXml, ISecurityPublic key)
+    public static string EncryptWith(this string data, ISecurityPublic key)
     {
-        return key.Encrypt(pemOrXml);
+        return key.Encrypt(data);
     }
-    public static string DecryptWith(this string pemOrXml, ISecurityPrivate key)
+    public static string DecryptWith(this string cipherText, ISecurityPrivate key)
     {
-        return key.Decrypt(pemOrXml);
+        return key.Decrypt(cipherText);
     }
 
-    /// <summary>
-    /// Despite the parameter name, this is the text to sign.
-    /// </summary>
-    public static string SignWith(this string pemOrXml, ISecurityPrivate key)
+    public static string SignWith(this string text, ISecurityPrivate key)
     { 
-        return key.Sign(pemOrXml);
+        return key.Sign(text);
     }
-    public static bool ValidateWith(this string pemOrXml, ISecurityPublic key, string signature)
+    public static bool ValidateWith(this string text, ISecurityPublic key, string signature)
     {
-        return key.Validate(pemOrXml, signature);
+        return key.Validate(text, signature);
     }
 
     public static byte[] EncryptDataWith(this byte[] data, ISecurityPublic key)
